@@ -30,10 +30,6 @@ public class CameraMode : MonoBehaviour
 
     void Shaker()
     {
-        // Rebased every frame, so the random offset applies to wherever the transform currently
-        // sits.
-        initialPos = transform.localPosition;
-
         if (shakeDuration > 0)
         {
             cam.transform.localPosition = initialPos + Random.insideUnitSphere * shakeAmount;
