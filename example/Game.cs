@@ -39,7 +39,7 @@ public static class GameScene
         camera.AddComponent<AudioSource>();
         CameraMode shake = camera.AddComponent<CameraMode>();
         shake.shakeAmount = 0.3f;
-        shake.decreaseFactor = 1f;
+        shake.decreaseFactor = 1.5f;
         Make("GM").AddComponent<GM>();
         Transform[] wires = new Transform[4];
         for (int i = 0; i < 4; i++)
