@@ -107,7 +107,7 @@ public class PlayerMovement : MonoBehaviour
             if (other.gameObject.CompareTag("Hit") || other.gameObject.CompareTag("EnemyHit"))
             {
                 // Stops the scenery so the world halts while the camera turns to the player.
-                foreach(SceneryMovement s in FindObjectsOfType<SceneryMovement>()) s.enabled = false;
+                foreach(SceneryMovement s in FindObjectsOfType<SceneryMovement>()) { s.enabled = false; s.GetComponent<Rigidbody>().velocity = Vector3.zero; }
                 Camera.main.GetComponent<CameraMode>().shakeDuration = 1.0f;
                 cameraLookAtPlayer = true;
             }

@@ -1,5 +1,5 @@
-// A stand-in for the Unity engine, which is not on any registry: the members that src/, example/
-// and tests/ call, doing Unity's part so the scripts run. No renderer, physics or sound device.
+// A plain stand-in for the Unity engine: the members that src/, example/ and tests/ call, doing
+// Unity's part so the scripts run. No renderer, physics or sound device.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,6 +160,7 @@ public class WaitForSeconds(float seconds)
 public struct Vector3(float x, float y, float z)
 {
     public float x = x, y = y, z = z;
+    public static Vector3 zero => default;
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
@@ -199,7 +200,7 @@ public static class Input
     public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key);
 }
 
-// Stand-in only: the host's side, for the start and the tests. A scene is code.
+// The host's side, for the start and the tests. A scene is code.
 public static class Engine
 {
     internal static readonly List<GameObject> objects = new();
