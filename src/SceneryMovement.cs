@@ -44,8 +44,8 @@ public class SceneryMovement : MonoBehaviour
         transform.GetChild(1).gameObject.SetActive(false);
         
         // The integer Range excludes its max, so this yields 0 or 1.
-        int obstacleRandoming = Random.Range(0, 2);
-        transform.GetChild(obstacleRandoming).gameObject.SetActive(true);
+        int obstacleIndex = Random.Range(0, 2);
+        transform.GetChild(obstacleIndex).gameObject.SetActive(true);
     }
 
     void RandomizeEnemy()
@@ -57,11 +57,11 @@ public class SceneryMovement : MonoBehaviour
             // 1 to 4, matching objects named Space1 to Space4.
             int randomPosition = Random.Range(1, 5);
             print("enemy spawn on wire " + randomPosition);
-            GameObject newPower = Instantiate(enemy1,
+            GameObject newEnemy = Instantiate(enemy1,
                 new Vector3(GameObject.Find("Space" + randomPosition).transform.position.x, GameObject.Find("Space" + randomPosition).transform.position.y - 5f, transform.position.z),
                 Quaternion.identity);
             // Parented to the segment so it moves and recycles with it.
-            newPower.transform.parent = transform;
+            newEnemy.transform.parent = transform;
         }
         
     }
