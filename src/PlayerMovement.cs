@@ -29,7 +29,7 @@ public class PlayerMovement : MonoBehaviour
     {
         Time.timeScale = 1;
         anim = transform.parent.GetComponent<Animator>();
-        cam = Camera.main.GetComponent<Camera>();
+        cam = Camera.main;
         src = GetComponent<AudioSource>();
         srcPowerUp = transform.parent.GetComponent<AudioSource>();
 
@@ -72,8 +72,8 @@ public class PlayerMovement : MonoBehaviour
         
         // Closes a fraction of the gap each frame; delayPosition 10 at 60 fps covers about a sixth
         // of it.
-        float newposition = Mathf.Lerp(transform.position.x, spaces[inPostion - 1].transform.position.x, Time.deltaTime * delayPosition);
-        transform.position = new Vector3(newposition, transform.position.y, transform.position.z);
+        float newPosition = Mathf.Lerp(transform.position.x, spaces[inPostion - 1].transform.position.x, Time.deltaTime * delayPosition);
+        transform.position = new Vector3(newPosition, transform.position.y, transform.position.z);
 
         // Runs every frame while set, narrowing the field of view by 0.5 until it drops below 5,
         // and starts gameOver each frame.
