@@ -47,7 +47,7 @@ public class Scores : MonoBehaviour
             GM.controller.records[1] = GM.controller.records[0];
             GM.controller.records[0] = GM.controller.score;
         }
-        ScoreBoard.text = "YOUR SCORE\n" + playerScore + "\n\n" + "\n" + "1 - " + GM.controller.records[0] + "\n" + "2 - " + GM.controller.records[1] + "\n" + "3 - " + GM.controller.records[2];
+        ScoreBoard.text = "YOUR SCORE\n" + playerScore + "\n\n\n1 - " + GM.controller.records[0] + "\n2 - " + GM.controller.records[1] + "\n3 - " + GM.controller.records[2];
 
     }
     
